@@ -1,0 +1,86 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+public class SetCustomThemePackImage : MonoBehaviour 
+{
+	public enum ImageMode { OpenCover, ClosedCover, RandomObject}
+	public ImageMode mode = ImageMode.RandomObject;
+    Sprite sprite;
+
+    /// <summary>
+    /// Static reference counts shared by all instances. A sprite is unloaded only when the last
+    /// user is destroyed.
+    /// </summary>
+    static Dictionary<Sprite, int> usedSprites = new Dictionary<Sprite, int>();
+
+    void Awake () 
+	{
+        if (ThemePackController.hasInit)
+            SetAsset();
+        else
+            ThemePackController.onControllerInit += SetAsset;
+	}
+
+    void OnDestroy()
+    {
+        ThemePackController.onControllerInit -= SetAsset;
+
+        if (sprite != null && usedSprites.ContainsKey(sprite))
+        {
+            if (usedSprites[sprite] > 1)
+            {
+                usedSprites[sprite]--;
+            }
+            else
+            {
+                usedSprites.Remove(sprite);
+                // Closed covers are never unloaded, though their count is still removed.
+                if (mode != ImageMode.ClosedCover)
+                {
+                    ResourcesManager.Unload(sprite);
+                }
+            }
+        }
+    }
+
+    public void SetAsset()
+    {
+        Image img = GetComponent<Image>();
+        if (img != null)
+        {
+            if (mode == ImageMode.OpenCover)
+            {
+                sprite = ResourcesManager.Load<Sprite>(AssetsPath.ThemePacksAssets, GameSettings.selectedPacks + "_unlocked");
+            }
+            else if (mode == ImageMode.ClosedCover)
+            {               
+                sprite = ResourcesManager.Load<Sprite>(AssetsPath.ThemePacksAssets, GameSettings.selectedPacks + "_locked");
+            }
+            else if (mode == ImageMode.RandomObject)
+            {
+                ThemePack pack = ThemePackController.instance.GetPackage(GameSettings.selectedPacks);
+                if (pack != null)
+                {
+                    // Keeps drawing until it finds a thumbnail not already on screen. If the pack
+                    // has no unused words, or a load returns null, this loop does not end.
+                    do
+                    {
+                        sprite = ResourcesManager.Load<Sprite>(AssetsPath.ThemePacks, GameSettings.selectedPacks + "/" + 
+                            pack.words[Random.Range(0, pack.words.Count)].id + "_thumb");
+                    }
+                    while (usedSprites.ContainsKey(sprite));
+                }
+            }
+			if (sprite != null) {
+				img.sprite = sprite;
+                // The count is increased even when the same component sets a sprite again, and
+                // OnDestroy decreases it only once.
+                if (!usedSprites.ContainsKey(sprite))
+                    usedSprites.Add(sprite, 1);
+                else
+                    usedSprites[sprite]++;
+			}
+		}
+	}
+}
