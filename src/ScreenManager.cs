@@ -97,7 +97,7 @@ public class ScreenManager : MonoBehaviour
         }
     }
 
-    public void ChangeScreenForced(string name, int direction)
+    public void ChangeScreenForced(string name, int direction = 0)
     {
         if (!transitioning)
         {

@@ -63,10 +63,10 @@ public class SetCustomThemePackImage : MonoBehaviour
                 if (pack != null)
                 {
                     // Keeps drawing until it finds a thumbnail not already on screen. If the pack
-                    // has no unused words, or a load returns null, this loop does not end.
+                    // has no unused words, this loop does not end.
                     do
                     {
-                        sprite = ResourcesManager.Load<Sprite>(AssetsPath.ThemePacks, GameSettings.selectedPacks + "/" + 
+                        sprite = ResourcesManager.Load<Sprite>(AssetsPath.ThemePacksAssets, GameSettings.selectedPacks + "/" + 
                             pack.words[Random.Range(0, pack.words.Count)].id + "_thumb");
                     }
                     while (usedSprites.ContainsKey(sprite));

@@ -216,6 +216,7 @@ public class UIEventHelper : MonoBehaviour
 
     public void PurchasePackage(string id)
     {
+        ThemePackController.instance.Purchase(id);
     }
 
     /// <summary>
