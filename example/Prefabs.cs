@@ -199,7 +199,6 @@ public static class Prefabs
         GameObject root = Root("PackMenu");
         UIScreen screen = root.AddComponent<UIScreen>();
         screen.onBack.AddPersistentListener(screen, "ChangeScreenRight", "MainMenu");
-        screen.onBack.AddPersistentListener(screen, "MainMenuObjects", true);
         screen.onBack.AddPersistentListener(screen, "ChangeGameMode", 0);
         Themed(Img(root, "Header", 0, 334, 1024, 100));
         Label(Button(root, "Back", -420, 334, screen, "ExecuteBack").gameObject, "Name", 0, 0, "back");
