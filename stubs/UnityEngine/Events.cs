@@ -80,11 +80,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
         /// <summary>
         /// Persistent calls first, then the runtime listeners.
         /// </summary>

@@ -9,7 +9,6 @@ namespace UnityEngine
     public static class Input
     {
         internal static List<KeyCode> keysDown = new List<KeyCode>();
-        static List<int> buttonsHeld = new List<int>();
 
         public static Touch[] touches { get; set; } = new Touch[0];
         public static Vector3 mousePosition { get; set; }
@@ -28,16 +27,12 @@ namespace UnityEngine
             return keysDown.Contains(key);
         }
 
-        public static void SetMouseButton(int button, bool held)
-        {
-            buttonsHeld.Remove(button);
-            if (held)
-                buttonsHeld.Add(button);
-        }
-
+        /// <summary>
+        /// The host sends touches, so no mouse button is ever held.
+        /// </summary>
         public static bool GetMouseButton(int button)
         {
-            return buttonsHeld.Contains(button);
+            return false;
         }
     }
 

@@ -160,7 +160,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop, mute;
-        public float volume = 1;
         bool playing;
         float startTime;
 
