@@ -180,8 +180,9 @@ public class Host
     #region Finding and printing
 
     /// <summary>
-    /// An active object by name (without "(Clone)") or, failing that, by its text; "Grid/Animals"
-    /// looks for each part under the one before, and "Card#3" takes the third match.
+    /// An active object, not shrunk to nothing, by name (without "(Clone)") or, failing that, by
+    /// its text; "Grid/Animals" looks for each part under the one before, and "Card#3" takes the
+    /// third match, counted as Print numbers it.
     /// </summary>
     public GameObject Find(string nameOrPath)
     {
@@ -219,12 +220,18 @@ public class Host
         for (int i = 0; i < root.childCount; i++)
         {
             Transform c = root.GetChild(i);
-            if (c.gameObject.activeSelf)
+            // As in Print: the EventSystem never hits an object shrunk to nothing, nor what is in it.
+            if (c.gameObject.activeSelf && !Shrunk(c))
             {
                 all.Add(c);
                 Collect(c, all);
             }
         }
+    }
+
+    static bool Shrunk(Transform t)
+    {
+        return t.localScale.x == 0 || t.localScale.y == 0;
     }
 
     static string Label(Transform t)
@@ -257,7 +264,7 @@ public class Host
         {
             Transform t = root.GetChild(i);
             // Inactive or shrunk to nothing: not drawn.
-            if (!t.gameObject.activeSelf || t.localScale.x == 0 || t.localScale.y == 0)
+            if (!t.gameObject.activeSelf || Shrunk(t))
                 continue;
             string name = Label(t);
             seen[name] = seen.ContainsKey(name) ? seen[name] + 1 : 1;

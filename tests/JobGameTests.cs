@@ -112,9 +112,10 @@ public class JobGameTests
 
     static void TurnPair(Host host, MemoryGamePart a, MemoryGamePart b)
     {
-        List<MemoryGamePart> cards = Cards(host);
-        host.Tap("MemoryGamePart#" + (cards.IndexOf(a) + 1));
-        host.Tap("MemoryGamePart#" + (cards.IndexOf(b) + 1));
+        // By the names the screen prints: matched cards, shrunk to nothing, are not counted.
+        List<MemoryGamePart> shown = Cards(host).Where(c => c.transform.localScale.x > 0).ToList();
+        host.Tap("MemoryGamePart#" + (shown.IndexOf(a) + 1));
+        host.Tap("MemoryGamePart#" + (shown.IndexOf(b) + 1));
     }
 
     [Fact]
@@ -145,6 +146,10 @@ public class JobGameTests
         host.Run(3);
         Assert.Equal(12, Cards(host).Count(c => c.transform.localScale.x == 1));
         Assert.Equal(6, game.pairsRemaining);
+        MemoryGamePart dealt = Cards(host).First(c => c.transform.localScale.x == 1);
+        host.Tap("MemoryGamePart");
+        host.Run(0.8f);
+        Assert.True(dealt.frontGO.activeSelf);
 
         host.Tap("Minus");
         host.Run(2);

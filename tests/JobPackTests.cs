@@ -29,7 +29,6 @@ public class JobPackTests
         host.Run(0.4f);
         ThemePackGridElement[] elements = Elements(host);
         Assert.Equal(new[] { "Animals", "Colours", "Food" }, elements.Select(e => e.packName.text));
-        Assert.Equal("Mix", JobSteps.Text(host, "ThemePackMix/Balloon/Name"));
         Assert.All(elements, e => Assert.Equal(Vector3.zero, e.baloonAnchor.localScale));
         Assert.Equal(new[] { true, true, false }, elements.Select(e => e.unlockedVersion.activeSelf));
         Assert.Equal(new[] { false, false, true }, elements.Select(e => e.lockedVersion.activeSelf));
@@ -37,6 +36,7 @@ public class JobPackTests
         Assert.Equal("food_locked", elements[2].lockedImage.sprite.name);
         host.Run(2.5f);
         Assert.All(elements, e => Assert.Equal(1f, e.baloonAnchor.localScale.x, 3));
+        Assert.Equal("Mix", JobSteps.Text(host, "ThemePackMix/Balloon/Name"));
     }
 
     [Fact]
