@@ -86,6 +86,15 @@ public class ChildLockPopup : UIPopup {
 		End();
 	}
 
+	/// <summary>
+	/// A gate closed without the right answer leaves the list here.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		instances.Remove(this);
+	}
+
 	public static void CallChildLock(UnityAction success)
 	{
 		ChildLockPopup childlock = ScreenManager.instance.CreatePopup("ChildLockPopup") as ChildLockPopup;

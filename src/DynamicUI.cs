@@ -189,9 +189,8 @@ public class DynamicUI : MonoBehaviour, IDragHandler, IPointerDownHandler, IPoin
 				Vector2 newPos = localPosition + shake * 10 * Mathf.Pow (Random.value * 2, 4);
 				if (localPosition != newPos)
 					localPosition = newPos;
-				// With no shake this makes rotation zero, so any tilt the spring would ease out is
-				// cleared at once.
-				float newRot = rotation * shake.magnitude * 12 * Random.Range (-1f, 1f);
+				// The shake kicks the rotation too, and the spring below eases it back.
+				float newRot = rotation + shake.magnitude * 12 * Random.Range (-1f, 1f);
 				if (rotation != newRot)
 					rotation = newRot;
 

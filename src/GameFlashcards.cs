@@ -242,12 +242,12 @@ public class GameFlashcards : GameSettings
 				int ind = i;
 
 				// take off lower indexes
-				if ( currentIndex <= 2 && ind >= total - 3 )
+				if ( currentIndex <= 2 && ind >= total - 3 && ind - currentIndex > 1 )
 				{
 					ind -= total;
 				}
 				// take off bigger indexes
-				if ( currentIndex >= total - 3 && ind <= 2 )
+				if ( currentIndex >= total - 3 && ind <= 2 && currentIndex - ind > 1 )
 				{
 					ind += total;
 				}

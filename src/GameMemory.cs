@@ -45,6 +45,9 @@ public class GameMemory : GameSettings {
     protected override void StartGame() {
         base.StartGame();
         partReference = ResourcesManager.Load<GameObject>(AssetsPath.Objects, partName, -1);
+        // Steps down to the largest grid the words can fill with distinct pairs.
+        while (currentSetup > 0 && setups[currentSetup].x * setups[currentSetup].y / 2 > objectParts.Count)
+            currentSetup--;
         Rebuild(currentSetup);
     }
 

@@ -60,6 +60,7 @@ public class MenuFloatingObjects : MonoBehaviour {
 	
 	public void Show()
 	{
+		CancelInvoke("TurnOff");
 		TurnOn();
 	}
 
@@ -67,6 +68,9 @@ public class MenuFloatingObjects : MonoBehaviour {
 	{
 		StopAllCoroutines();
 		state = false;
+		// The stopped drags leave their anchor objects behind.
+		foreach(HingeJoint2D joint in FindObjectsOfType<HingeJoint2D>())
+			Destroy(joint.gameObject);
 
 		// Hiding stops the rise animation, runs the sink animation and disables touch; objects
 		// turn off after 2 seconds.
@@ -138,7 +142,7 @@ public class MenuFloatingObjects : MonoBehaviour {
 				
 			for(int i = 0; i < rends.Length; i++) 
 			{
-				rends[i].transform.localPosition = Vector2.Lerp(rends[i].transform.localPosition, startingPos[i], Mathf.Pow(lerpFactor, 3));
+				rends[i].transform.localPosition = Vector3.Lerp(rends[i].transform.localPosition, startingPos[i], Mathf.Pow(lerpFactor, 3));
 			}
 		}
 
@@ -152,7 +156,7 @@ public class MenuFloatingObjects : MonoBehaviour {
 				
 			for(int i = 0; i < rends.Length; i++) 
 			{
-				rends[i].transform.localPosition = Vector2.Lerp(rends[i].transform.localPosition, startingPos[i] + 500 * Vector3.down, Mathf.Pow(lerpFactor, 3));
+				rends[i].transform.localPosition = Vector3.Lerp(rends[i].transform.localPosition, startingPos[i] + 500 * Vector3.down, Mathf.Pow(lerpFactor, 3));
 			}
 		}
 
@@ -224,7 +228,7 @@ public class MenuFloatingObjects : MonoBehaviour {
 		if(fingerId != -1)
 		{
 			Touch touch = GetTouch(fingerId);
-			// An absent finger yields a default touch with a different id, which ends the loop.
+			// An absent finger yields a canceled touch, which ends the loop.
 			while(touch.fingerId == fingerId && (state && (touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled)))
 			{
 				var ray = Camera.main.ScreenPointToRay(touch.position);
@@ -290,6 +294,8 @@ public class MenuFloatingObjects : MonoBehaviour {
 				return Input.touches[i];
 			}
 		}
-		return new Touch();
+		Touch absent = new Touch();
+		absent.phase = TouchPhase.Canceled;
+		return absent;
 	}
 }

@@ -85,7 +85,7 @@ public class MenuStaticObjects : MonoBehaviour {
 				
 			for(int i = 0; i < rends.Length; i++) 
 			{
-				rends[i].transform.localPosition = Vector2.Lerp(rends[i].transform.localPosition, startingPos[i], Mathf.Pow(lerpFactor, 3));
+				rends[i].transform.localPosition = Vector3.Lerp(rends[i].transform.localPosition, startingPos[i], Mathf.Pow(lerpFactor, 3));
 			}
 		}
 
@@ -99,7 +99,7 @@ public class MenuStaticObjects : MonoBehaviour {
 				
 			for(int i = 0; i < rends.Length; i++) 
 			{
-				rends[i].transform.localPosition = Vector2.Lerp(rends[i].transform.localPosition, startingPos[i] + 500 * Vector3.down, Mathf.Pow(lerpFactor, 3));
+				rends[i].transform.localPosition = Vector3.Lerp(rends[i].transform.localPosition, startingPos[i] + 500 * Vector3.down, Mathf.Pow(lerpFactor, 3));
 			}
 		}
 

@@ -24,6 +24,7 @@ public class RectTransformShake : MonoBehaviour
         dist = distance;
 
         initialPosition = rectTransform.anchoredPosition;
+        targetPosition = initialPosition;
 
         gridElement = rectTransform.parent.parent.GetComponent<ThemePackGridElement>();
         gridElement.HideBaloon();

@@ -36,7 +36,7 @@ public class ScreenDimmer : MonoBehaviour
     void Update()
     {
         if(target != current && duration > 0)
-            ApplyDim(Mathf.Lerp(initial, target, Mathf.Clamp01(Time.time - startingTime) / duration));
+            ApplyDim(Mathf.Lerp(initial, target, Mathf.Clamp01((Time.time - startingTime) / duration)));
     }
 
     void ApplyDim(float amount)
@@ -45,7 +45,7 @@ public class ScreenDimmer : MonoBehaviour
         //Visibility value for main set of objects
         float v1 = Mathf.Clamp(amount / splitSetTime, 0, 1);
         //Visibility value for secondary set of objects
-        float v2 = Mathf.Clamp(amount / (1 - splitSetTime) - (1 / v1), 0, 1);
+        float v2 = Mathf.Clamp((amount - splitSetTime) / (1 - splitSetTime), 0, 1);
 
         //Changing color of first set of objects
         for (int i = 0; i < firstSet.Length; i++)

@@ -61,8 +61,8 @@ public class ScreenManager : MonoBehaviour
             else
                 currentScreen.ExecuteBack();
         }
-        // Pressing C in any build wipes all PlayerPrefs.
-        if (Input.GetKeyDown(KeyCode.C))
+        // Pressing C in a debug build wipes all PlayerPrefs.
+        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.C))
             PlayerPrefs.DeleteAll();
     }
 

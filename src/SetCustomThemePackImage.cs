@@ -62,14 +62,15 @@ public class SetCustomThemePackImage : MonoBehaviour
                 ThemePack pack = ThemePackController.instance.GetPackage(GameSettings.selectedPacks);
                 if (pack != null)
                 {
-                    // Keeps drawing until it finds a thumbnail not already on screen. If the pack
-                    // has no unused words, this loop does not end.
+                    // Starts at a random word and steps on until it finds a thumbnail not already
+                    // on screen. If the pack has no unused words, the last one tried is kept.
+                    int start = Random.Range(0, pack.words.Count), tried = 0;
                     do
                     {
                         sprite = ResourcesManager.Load<Sprite>(AssetsPath.ThemePacksAssets, GameSettings.selectedPacks + "/" + 
-                            pack.words[Random.Range(0, pack.words.Count)].id + "_thumb");
+                            pack.words[(start + tried) % pack.words.Count].id + "_thumb");
                     }
-                    while (usedSprites.ContainsKey(sprite));
+                    while (sprite != null && usedSprites.ContainsKey(sprite) && ++tried < pack.words.Count);
                 }
             }
 			if (sprite != null) {

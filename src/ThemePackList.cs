@@ -37,7 +37,7 @@ public class ThemePackList : IXmlSerializable
         {
             ThemePack newPack = (ThemePack)serializer.Deserialize(reader);
             // order is assigned here and is never read from the XML.
-            newPack.order = order;
+            newPack.order = order++;
             packs.Add(newPack);
         }
         reader.ReadEndElement();
@@ -153,9 +153,6 @@ public class ThemePack : IXmlSerializable
     /// </summary>
     public void ReadXml(XmlReader reader)
     {
-        if (reader.IsEmptyElement)
-            return;
-
         XmlSerializer serializer = new XmlSerializer(typeof(LanguageManager.Word));
 
         words.Clear();
@@ -172,6 +169,12 @@ public class ThemePack : IXmlSerializable
         fr = reader.GetAttribute("fr").Replace("\\n", "\n");
         it = reader.GetAttribute("it").Replace("\\n", "\n");
 
+        // A pack with no words is written as an empty element, which has no end tag to read.
+        if (reader.IsEmptyElement)
+        {
+            reader.Read();
+            return;
+        }
         reader.Read();
 
         while (reader.Name == "Word")

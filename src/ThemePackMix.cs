@@ -194,7 +194,8 @@ public class ThemePackMix : MonoBehaviour {
     public void ToggleBaloon(bool state) {
         baloonStatetarget = state ? 1 : 0;
         baloonCooldown = -1;
-        if(!baloonRegister) {
+        // Only a balloon that will move is counted, since Update uncounts it once it is hidden.
+        if(!baloonRegister && baloonStatetarget != baloonState) {
             baloonRegister = true;
             grid.baloons++;
         }

@@ -128,15 +128,16 @@ public class UIBackground : MonoBehaviour
                 blobsImages[i].color = Color.Lerp(blobsImages[i].color, blobsColor[i], Time.deltaTime);
 
             // Check if icon is not visible by the player
-            if (Vector2.Distance(blobsRect[i].position, icon.position) > 3100)
+            if (icon.localPosition.x > 0 && Vector2.Distance(blobsRect[i].position, icon.position) > 3100)
             {
-                // Once a blob is more than 3100 units from its anchor it is removed. blobsRect,
-                // blobsImages and blobsColor are removed at the same index, and i-- stops the loop
-                // from skipping the next entry.
+                // Once a blob has passed its anchor and is more than 3100 units from it, it is
+                // removed. blobsRect, blobsImages, blobsColor and blobsOffset are removed at the same
+                // index, and i-- stops the loop from skipping the next entry.
                 Destroy(blobsRect[i].gameObject);
                 blobsRect.RemoveAt(i);
                 blobsImages.RemoveAt(i);
                 blobsColor.RemoveAt(i);
+                blobsOffset.RemoveAt(i);
                 i--;
             }
         }

@@ -68,7 +68,7 @@ public class UIPopup : UIScreenBase
     /// <summary>
     /// Covers popups destroyed without End, so the count stays in step with the list.
     /// </summary>
-    void OnDestroy()
+    protected virtual void OnDestroy()
     {
         if (screenManager != null)
             if (screenManager.popups != null)

@@ -38,7 +38,7 @@ public class UIShadow : BaseMeshEffect
             {
                 vertexShadow[i] = vertex[i];
                 vertexShadow[i].position += (Vector3)shadowDir;
-                vertexShadow[i].color = new Color(0f, 0f, 0f, intensity * (vertex[i].color.a / 256f));
+                vertexShadow[i].color = new Color(0f, 0f, 0f, intensity * (vertex[i].color.a / 255f));
             }
 
             // Shadow vertices go first so they are drawn beneath the original triangles.

@@ -106,7 +106,7 @@ public class JobMenuTests
     }
 
     [Fact]
-    public void EscapeClosesTheTopPopupThenGoesBackAndCWipesPrefs()
+    public void EscapeClosesTheTopPopupThenGoesBackAndCWipesPrefsInADebugBuild()
     {
         Host host = JobSteps.PackMenu("Flashcards");
         host.Tap("Food");
@@ -126,6 +126,9 @@ public class JobMenuTests
         Assert.Equal(0, ScreenManager.instance.selectedGameMode);
         host.Key(KeyCode.Escape);
         Assert.True(Application.quitRequested);
+        host.Key(KeyCode.C);
+        Assert.Equal("en", PlayerPrefs.GetString("learninglanguage", "none"));
+        Debug.isDebugBuild = true;
         host.Key(KeyCode.C);
         Assert.Equal("none", PlayerPrefs.GetString("learninglanguage", "none"));
     }

@@ -75,6 +75,18 @@ public class RuleGameTests
     }
 
     [Fact]
+    public void MemoryBoardStartsSmallerWhenTheWordsAreFew()
+    {
+        Host host = JobSteps.PackMenu("Memory");
+        ThemePackController.instance.GetPackage("animals").words.RemoveRange(4, 4);
+        host.Tap("Animals");
+        host.Run(2.2f);
+
+        Assert.Equal(3, ((GameMemory)GameSettings.instance).pairsRemaining);
+        Assert.Equal(6, Dealt().Length);
+    }
+
+    [Fact]
     public void MemoryOddGridDropsTheLastCell()
     {
         Host host = Play("Memory", null);
@@ -108,6 +120,27 @@ public class RuleGameTests
         game.Drag(0.11f * game.spawnDistance);
         host.Run(1);
         Assert.Equal(first, game.currentPart.id);
+    }
+
+    [Theory]
+    [InlineData("Flashcards")]
+    [InlineData("Match")]
+    public void ShortListsSlideTheNextWordInFromBesideTheCurrentOne(string mode)
+    {
+        Host host = JobSteps.PackMenu(mode, () => PlayerPrefs.SetString("food", "1"));
+        host.Tap("Food");
+        host.Run(2.2f);
+        GameSettings game = GameSettings.instance;
+
+        for (int i = 0; i < 3; i++)
+        {
+            host.Drag("Swipe", -400, 0);
+            if (i < 2)
+                host.Run(1.5f);
+        }
+
+        Assert.Equal(6, game.objectParts.Count);
+        Assert.InRange(game.objectParts[3].anchoredPosition.x, 0, 2048);
     }
 
     [Theory]

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -19,12 +20,19 @@ public class RulePackTests
             "</ThemePackList>");
 
         Assert.Equal(2, list.packs.Count);
+        Assert.Equal(new[] { 1, 2 }, list.packs.Select(p => p.order));
         Assert.Equal("Sea\nLife", list.packs[0].en);
         Assert.True(list.packs[0].startsUnlocked);
         Assert.Equal("Fisch", list.packs[0].words[0].de);
         Assert.Equal("toys", list.packs[1].id);
         Assert.False(list.packs[1].startsUnlocked);
         Assert.Empty(list.packs[1].words);
+
+        // A pack with no words, written as an empty element.
+        ThemePack sky = Serialization.DecodeXML<ThemePack>("<ThemePack id=\"sky\" free=\"True\" pt=\"a\" en=\"b\" es=\"c\" de=\"Himmel\" fr=\"e\" it=\"f\"/>");
+        Assert.Equal("sky", sky.id);
+        Assert.True(sky.startsUnlocked);
+        Assert.Equal("Himmel", sky.de);
     }
 
     [Theory]

@@ -44,11 +44,11 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Writes nothing.
+    /// Writes nothing. A release build, unless a test's own call sets isDebugBuild.
     /// </summary>
     public static class Debug
     {
-        public static bool isDebugBuild { get { return false; } }
+        public static bool isDebugBuild;
         public static void Log(object message) { }
         public static void LogWarning(object message) { }
         public static void LogException(Exception exception) { }
