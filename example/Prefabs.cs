@@ -153,7 +153,7 @@ public static class Prefabs
         UIScreen screen = root.AddComponent<UIScreen>();
         screen.onLoaded.AddPersistentListener(screen, "MainMenuObjects", true);
         screen.onLoaded.AddPersistentListener(screen, "MainMenuSetReference", root.transform);
-        screen.onBack.AddPersistentListener(screen, "QQQ");
+        screen.onBack.AddPersistentListener(screen, "Quit");
 
         Image logo = Img(root, "Logo", 0, 280, 400, 120);
         logo.gameObject.AddComponent<SetLocalizedImage>().key = "logo";
@@ -188,7 +188,7 @@ public static class Prefabs
         Button(root, "Log", -240, -310, screen, "Log", "main menu");
         Button(root, "Reload", -80, -310, screen, "LoadLevel", "Main");
         Button(root, "Purchase", 80, -310, screen, "PurchasePackage", "all");
-        Button(root, "Quit", 240, -310, screen, "QQQ").gameObject.AddComponent<PlatformDisable>().enableWhen =
+        Button(root, "Quit", 240, -310, screen, "Quit").gameObject.AddComponent<PlatformDisable>().enableWhen =
             new RuntimePlatform[] { RuntimePlatform.Android, RuntimePlatform.LinuxPlayer, RuntimePlatform.WindowsPlayer };
         Label(root, "Version", 420, -350, null).gameObject.AddComponent<VersionChecker>();
         Resources.Register("Screens/MainMenu", root);

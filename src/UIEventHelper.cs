@@ -233,7 +233,7 @@ public class UIEventHelper : MonoBehaviour
         Application.OpenURL(link);
     }
 
-    public void QQQ()
+    public void Quit()
     {
         Application.Quit();
     }
