@@ -58,9 +58,9 @@ public class GameFlashcardsDragListener : MonoBehaviour, IDragHandler, IPointerD
 		{
 			return;
 		}
-		// Converts the horizontal drag to a 2048-unit screen width, so a full-screen drag equals
-		// one part; leftward drags give a positive value, towards the next word.
-		float amount = -eventData.delta.x / Screen.width * 2048;
+		// Converts the horizontal drag to a screen spawnDistance wide, so a full-screen drag
+		// equals one part; leftward drags give a positive value, towards the next word.
+		float amount = -eventData.delta.x / Screen.width * game.spawnDistance;
 
 		game.Drag( amount );
 		storedEnergy += amount / game.spawnDistance;

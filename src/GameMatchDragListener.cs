@@ -57,7 +57,7 @@ public class GameMatchDragListener : MonoBehaviour, IDragHandler, IPointerDownHa
 		}
 		// A full-screen drag maps to one part width; dragging left gives a positive value, towards
 		// the next word.
-		float amount = -eventData.delta.x / Screen.width * 2048;
+		float amount = -eventData.delta.x / Screen.width * game.spawnDistance;
 
 		game.Drag( amount );
 		storedEnergy += amount / game.spawnDistance;

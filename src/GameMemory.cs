@@ -157,7 +157,7 @@ public class GameMemory : GameSettings {
     }
 
     IEnumerator Rebuilding(int setup) {
-        bool fisrtTime = parts.Count == 0;
+        bool firstTime = parts.Count == 0;
         // Deactivated cards animate back to the spawn point and destroy themselves.
         while(parts.Count > 0){
             parts[0].Deactivate();
@@ -183,7 +183,7 @@ public class GameMemory : GameSettings {
         Vector2 margin = new Vector2(rectTransform.sizeDelta.x / (curr.x + 1), rectTransform.sizeDelta.y / (curr.y + 1))*spacing;
         Vector2 partSize = new Vector2((rectTransform.sizeDelta.x-margin.x*(curr.x+1))/curr.x, (rectTransform.sizeDelta.y-margin.y*(curr.y+1))/curr.y);
         // The first deal skips the fade so cards appear at once.
-        float entryTime = Mathf.Abs((fisrtTime ? 0 : 1/entryAnimationSpeed));
+        float entryTime = Mathf.Abs((firstTime ? 0 : 1/entryAnimationSpeed));
         float storedTime = Time.time + entryTime * 0.4f;
         // Fades the loading label in before dealing, after a short lead of 40% of the entry time.
         while (gameObject != null) {

@@ -85,8 +85,8 @@ public class MatchPinController : MonoBehaviour {
             // runs -20, -10, 0, 10, 20.
             rectTransform.anchoredPosition = new Vector2(sep*i-sep*(content.Length-1)*0.5f, -width*(i%2));
             image.SetNativeSize();
-            Text part1Label = rectTransform.GetComponentInChildren<Text>();
-            part1Label.text = letter.ToUpper();
+            Text label = rectTransform.GetComponentInChildren<Text>();
+            label.text = letter.ToUpper();
             DynamicUI dynamicUI = rectTransform.GetComponent<DynamicUI>();
             dynamicUI.ResetAnchor();
             // The lambda captures this iteration's local letter and rectTransform, so each pin

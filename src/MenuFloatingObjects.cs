@@ -52,7 +52,7 @@ public class MenuFloatingObjects : MonoBehaviour {
 			rends[i].transform.eulerAngles = Vector3.forward * Random.Range(0, 20f) * (Random.value < 0.5f ? -1 : 1);
 			int p = Random.Range(0, length);
 			// Word thumbnails are numbered from 1 to the pack's word count inclusive.
-			rends[i].gameObject.GetComponent<SpriteRenderer>().sprite = ResourcesManager.Load<Sprite>(AssetsPath.ThemePacksAssets, packIds[p] + "/" + Random.Range(1, packWordsCount[p] + 1).ToString("0") + "_thumb");
+			rends[i].sprite = ResourcesManager.Load<Sprite>(AssetsPath.ThemePacksAssets, packIds[p] + "/" + Random.Range(1, packWordsCount[p] + 1).ToString("0") + "_thumb");
 			// Colliders make the tiles hittable by the drag raycast.
 			rends[i].gameObject.AddComponent<CircleCollider2D>();
 		}

@@ -143,11 +143,11 @@ public class UIBackground : MonoBehaviour
         }
 
         // Change paper color
-        Color invertedPaperColor = Color.Lerp(paperImage.color, paperColor, Time.deltaTime);
+        Color newPaperColor = Color.Lerp(paperImage.color, paperColor, Time.deltaTime);
         // Each frame moves the paper colour a frame-time fraction of the way toward the theme
         // colour.
-        if (invertedPaperColor != paperImage.color)
-            paperImage.color = invertedPaperColor;
+        if (newPaperColor != paperImage.color)
+            paperImage.color = newPaperColor;
     }
 
     // Updates theme related colors

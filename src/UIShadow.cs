@@ -26,11 +26,9 @@ public class UIShadow : BaseMeshEffect
 
             vh.GetUIVertexStream(vertex);
 
-            float lightAngle = angle;
-
             // Subtracting the Z rotation keeps the shadow direction fixed on screen when the
             // element rotates. Angle 300 with range 6 gives about (3, -5.2).
-            Vector2 shadowDir = Quaternion.AngleAxis(lightAngle - transform.eulerAngles.z, Vector3.forward) * Vector3.right * range;
+            Vector2 shadowDir = Quaternion.AngleAxis(angle - transform.eulerAngles.z, Vector3.forward) * Vector3.right * range;
 
             UIVertex[] vertexShadow = new UIVertex[vertex.Count];
 
